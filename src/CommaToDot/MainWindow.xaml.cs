@@ -1,0 +1,152 @@
+using IWshRuntimeLibrary;
+using MahApps.Metro.Controls;
+using MahApps.Metro.Controls.Dialogs;
+using System;
+using System.ComponentModel;
+using System.IO;
+using System.Net;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Forms;
+using GalaSoft.MvvmLight.Messaging;
+using GalaSoft.MvvmLight.Threading;
+
+namespace CommaToDot
+{
+    /// <summary>
+    /// Interaction logic for MainWindow.xaml
+    /// </summary>
+    public partial class MainWindow : MetroWindow, IDisposable
+    {
+        private System.Windows.Forms.NotifyIcon notifyIcon;
+        public bool search_for_updates { get; set; } = true;
+        public bool autostart_with_windows { get; set; } = true;
+
+        public MainWindow()
+        {
+            notifyIcon = new System.Windows.Forms.NotifyIcon()
+            {
+                Icon = DotToComma.Properties.Resources.icon,
+                Text = "GALRORA Solutions GENIUS TOOLs Comma to Dot",
+                Visible = true
+            };
+
+            notifyIcon.Click += new EventHandler(notifyIcon_Click);
+            notifyIcon.DoubleClick += new EventHandler(notifyIcon_Click);
+            InitializeComponent();
+            DispatcherHelper.Initialize();
+
+            Messenger.Default.Register<GTMessage>(this, ShowMessage);
+            Messenger.Default.Register<GTUpdateQuestion>(this, ShowMessage);
+
+            Window1.Title += " " + System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString();
+
+            string fileAppData = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\GALRORA\\GENIUS_TOOLS_CommaToDot_accept.txt";
+            if (!File.Exists(fileAppData))
+            {
+                new System.Threading.Thread(() =>
+                {
+                    DispatcherHelper.CheckBeginInvokeOnUI(async () =>
+                    {
+                        var dialogResult = await DialogManager.ShowMessageAsync(this, "License", DotToComma.Properties.Resources.lic, MessageDialogStyle.AffirmativeAndNegative);
+                        if (dialogResult != MessageDialogResult.Affirmative)
+                        {
+                            System.Environment.Exit(0);
+                        }
+                        else
+                        {
+                            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\GALRORA");
+                            File.Create(fileAppData).Dispose();
+                            autoUpdatesTS.IsChecked = true;
+                            autoStartTS.IsChecked = true;
+                        }
+                    });
+                }).Start();
+                return;
+            }
+            Visibility = System.Windows.Visibility.Hidden;
+        }
+
+        protected override void OnClosing(CancelEventArgs e)
+        {
+            Visibility = System.Windows.Visibility.Hidden;
+            ShowInTaskbar = false;
+            e.Cancel = true;
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+            notifyIcon.Dispose();
+        }
+
+        void notifyIcon_Click(object sender, EventArgs e)
+        {
+            Visibility = System.Windows.Visibility.Visible;
+            ShowInTaskbar = true;
+        }
+
+        private void ShutdownClick(object sender, RoutedEventArgs e)
+        {
+            notifyIcon.Visible = false;
+            Environment.Exit(0);
+        }
+
+        private void CloseClick(object sender, RoutedEventArgs e)
+        {
+            Visibility = System.Windows.Visibility.Hidden;
+            ShowInTaskbar = false;
+        }
+
+        private void ShowMessage(GTMessage msg)
+        {
+            DispatcherHelper.CheckBeginInvokeOnUI(() =>
+            {
+                Visibility = System.Windows.Visibility.Visible;
+                DialogManager.ShowMessageAsync(this, msg.Title, msg.Message);
+            });
+        }
+
+        private async System.Threading.Tasks.Task DoUpdateAsync(GTUpdateQuestion msg)
+        {
+            var dialogResult = await DialogManager.ShowMessageAsync(this, msg.Title, msg.Message, MessageDialogStyle.AffirmativeAndNegative);
+            if (dialogResult == MessageDialogResult.Affirmative)
+            {
+                Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\GALRORA");
+                var fileAppData_bak = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\GALRORA\\GENIUS_TOOLS_CommaToDot_update.bak";
+                var fileAppData_new = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\GALRORA\\GENIUS_TOOLS_CommaToDot_update.new";
+                var filePath = System.Windows.Forms.Application.ExecutablePath;
+                using (WebClient client = new WebClient())
+                {
+                    client.DownloadFile("https://updates.example/updates/GENIUS_TOOLS_CommaToDot.exe", fileAppData_new);
+                }
+                if (File.Exists(fileAppData_new))
+                {
+                    File.Delete(fileAppData_bak);
+                    File.Move(filePath, fileAppData_bak);
+                    File.Move(fileAppData_new, filePath);
+                    System.Diagnostics.Process.Start(filePath);
+                    Environment.Exit(0);
+                }
+                else
+                {
+                    Messenger.Default.Send(new GTUpdateQuestion("Warning", "Failure happend while download the update"));
+                }
+            }
+        }
+
+        private void ShowMessage(GTUpdateQuestion msg)
+        {
+            DispatcherHelper.CheckBeginInvokeOnUI(() =>
+            {
+                Visibility = System.Windows.Visibility.Visible;
+                DoUpdateAsync(msg).ConfigureAwait(true);
+            });
+        }
+    }
+}

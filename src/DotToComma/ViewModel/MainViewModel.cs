@@ -1,0 +1,8 @@
+using GalaSoft.MvvmLight;
+
+namespace DotToComma.ViewModel
+{
+    public class MainViewModel : ViewModelBase
+    {
+    }
+}

@@ -5,6 +5,7 @@ using System;
 using System.ComponentModel;
 using System.IO;
 using System.Net;
+using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;
@@ -21,6 +22,18 @@ namespace CommaToDot
         private System.Windows.Forms.NotifyIcon notifyIcon;
         public bool search_for_updates { get; set; } = true;
         public bool autostart_with_windows { get; set; } = true;
+
+        private const int WH_KEYBOARD_LL = 13;
+        private const int WM_KEYDOWN = 0x0100;
+        private delegate IntPtr LowLevelKeyboardProc(int nCode, IntPtr wParam, IntPtr lParam);
+        private LowLevelKeyboardProc keyboardProc;
+        private IntPtr keyboardHook;
+
+        [DllImport("user32.dll")]
+        private static extern IntPtr SetWindowsHookEx(int idHook, LowLevelKeyboardProc lpfn, IntPtr hMod, uint dwThreadId);
+
+        [DllImport("user32.dll")]
+        private static extern IntPtr CallNextHookEx(IntPtr hhk, int nCode, IntPtr wParam, IntPtr lParam);
 
         public MainWindow()
         {
@@ -59,12 +72,38 @@ namespace CommaToDot
                             File.Create(fileAppData).Dispose();
                             autoUpdatesTS.IsChecked = true;
                             autoStartTS.IsChecked = true;
+                            StartKeyboardHook();
                         }
                     });
                 }).Start();
                 return;
             }
+            StartKeyboardHook();
             Visibility = System.Windows.Visibility.Hidden;
+        }
+
+        private void StartKeyboardHook()
+        {
+            keyboardProc = KeyboardProc;
+            keyboardHook = SetWindowsHookEx(WH_KEYBOARD_LL, keyboardProc, Marshal.GetHINSTANCE(typeof(MainWindow).Module), 0);
+        }
+
+        private IntPtr KeyboardProc(int nCode, IntPtr wParam, IntPtr lParam)
+        {
+            if (nCode < 0 || wParam != (IntPtr)WM_KEYDOWN)
+            {
+                return CallNextHookEx(keyboardHook, nCode, wParam, lParam);
+            }
+            var key = (Keys)Marshal.ReadInt32(lParam);
+            if (key == Keys.Decimal)
+            {
+                Dispatcher.BeginInvoke(new Action(() => SendKeys.SendWait(".")));
+            }
+            if (showPressedButtons.IsChecked == true)
+            {
+                Dispatcher.BeginInvoke(new Action(() => Messenger.Default.Send(new GTMessage("Pressed button", key.ToString()))));
+            }
+            return key == Keys.Decimal ? (IntPtr)1 : CallNextHookEx(keyboardHook, nCode, wParam, lParam);
         }
 
         protected override void OnClosing(CancelEventArgs e)

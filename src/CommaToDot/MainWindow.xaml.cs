@@ -5,6 +5,7 @@ using System;
 using System.ComponentModel;
 using System.IO;
 using System.Net;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Controls;
@@ -22,6 +23,9 @@ namespace CommaToDot
         private System.Windows.Forms.NotifyIcon notifyIcon;
         public bool search_for_updates { get; set; } = true;
         public bool autostart_with_windows { get; set; } = true;
+
+        private static readonly string fileAppData_updates = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\GALRORA\\GENIUS_TOOLS_CommaToDot_updates.txt";
+        private static readonly string startupShortcut = Environment.GetFolderPath(Environment.SpecialFolder.Startup) + "\\GENIUS_TOOLS_CommaToDot.lnk";
 
         private const int WH_KEYBOARD_LL = 13;
         private const int WM_KEYDOWN = 0x0100;
@@ -79,6 +83,8 @@ namespace CommaToDot
                 return;
             }
             StartKeyboardHook();
+            autoStartTS.IsChecked = File.Exists(startupShortcut);
+            autoUpdatesTS.IsChecked = File.Exists(fileAppData_updates);
             Visibility = System.Windows.Visibility.Hidden;
         }
 
@@ -104,6 +110,51 @@ namespace CommaToDot
                 Dispatcher.BeginInvoke(new Action(() => Messenger.Default.Send(new GTMessage("Pressed button", key.ToString()))));
             }
             return key == Keys.Decimal ? (IntPtr)1 : CallNextHookEx(keyboardHook, nCode, wParam, lParam);
+        }
+
+        private void AutoStartChanged(object sender, RoutedEventArgs e)
+        {
+            autostart_with_windows = autoStartTS.IsChecked == true;
+            if (!autostart_with_windows)
+            {
+                File.Delete(startupShortcut);
+                return;
+            }
+            var shellType = Type.GetTypeFromProgID("WScript.Shell");
+            var shortcut = (IWshShortcut)shellType.InvokeMember("CreateShortcut", BindingFlags.InvokeMethod, null, Activator.CreateInstance(shellType), new object[] { startupShortcut });
+            shortcut.TargetPath = System.Windows.Forms.Application.ExecutablePath;
+            shortcut.Description = notifyIcon.Text;
+            shortcut.Save();
+        }
+
+        private void AutoUpdatesChanged(object sender, RoutedEventArgs e)
+        {
+            search_for_updates = autoUpdatesTS.IsChecked == true;
+            if (!search_for_updates)
+            {
+                File.Delete(fileAppData_updates);
+                return;
+            }
+            File.Create(fileAppData_updates).Dispose();
+            new System.Threading.Thread(() =>
+            {
+                try
+                {
+                    var fileAppData_new = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\GALRORA\\GENIUS_TOOLS_CommaToDot_update.new";
+                    using (WebClient client = new WebClient())
+                    {
+                        client.DownloadFile("https://updates.example/updates/GENIUS_TOOLS_CommaToDot.exe", fileAppData_new);
+                    }
+                    var version = AssemblyName.GetAssemblyName(fileAppData_new).Version;
+                    if (version > Assembly.GetExecutingAssembly().GetName().Version)
+                    {
+                        Messenger.Default.Send(new GTUpdateQuestion("Update", "Version " + version + " is available. Download and install it now?"));
+                    }
+                }
+                catch (Exception)
+                {
+                }
+            }).Start();
         }
 
         protected override void OnClosing(CancelEventArgs e)

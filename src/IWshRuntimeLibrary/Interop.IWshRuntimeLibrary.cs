@@ -21,6 +21,8 @@ namespace IWshRuntimeLibrary
             get;
         }
 
+        void _VtblGap1_2();
+
         [DispId(1001)]
         string Description
         {
@@ -32,6 +34,8 @@ namespace IWshRuntimeLibrary
             set;
         }
 
+        void _VtblGap2_5();
+
         [DispId(1005)]
         string TargetPath
         {
@@ -42,6 +46,8 @@ namespace IWshRuntimeLibrary
             [param: In, MarshalAs(UnmanagedType.BStr)]
             set;
         }
+
+        void _VtblGap3_5();
 
         [DispId(2001)]
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]

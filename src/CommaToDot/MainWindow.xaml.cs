@@ -7,6 +7,7 @@ using System.IO;
 using System.Net;
 using System.Reflection;
 using System.Runtime.InteropServices;
+using System.Security.Cryptography.X509Certificates;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;
@@ -38,6 +39,38 @@ namespace CommaToDot
 
         [DllImport("user32.dll")]
         private static extern IntPtr CallNextHookEx(IntPtr hhk, int nCode, IntPtr wParam, IntPtr lParam);
+
+        private static readonly Guid WINTRUST_ACTION_GENERIC_VERIFY_V2 = new Guid("00AAC56B-CD44-11d0-8CC2-00C04FC295EE");
+
+        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
+        private struct WINTRUST_FILE_INFO
+        {
+            public int cbStruct;
+            public string pcwszFilePath;
+            public IntPtr hFile;
+            public IntPtr pgKnownSubject;
+        }
+
+        [StructLayout(LayoutKind.Sequential)]
+        private struct WINTRUST_DATA
+        {
+            public int cbStruct;
+            public IntPtr pPolicyCallbackData;
+            public IntPtr pSIPClientData;
+            public int dwUIChoice;
+            public int fdwRevocationChecks;
+            public int dwUnionChoice;
+            public IntPtr pFile;
+            public int dwStateAction;
+            public IntPtr hWVTStateData;
+            public IntPtr pwszURLReference;
+            public int dwProvFlags;
+            public int dwUIContext;
+            public IntPtr pSignatureSettings;
+        }
+
+        [DllImport("wintrust.dll")]
+        private static extern int WinVerifyTrust(IntPtr hwnd, [MarshalAs(UnmanagedType.LPStruct)] Guid pgActionID, ref WINTRUST_DATA pWVTData);
 
         public MainWindow()
         {
@@ -217,6 +250,7 @@ namespace CommaToDot
                 }
                 if (File.Exists(fileAppData_new))
                 {
+                    VerifyUpdateSignature(fileAppData_new, filePath);
                     File.Delete(fileAppData_bak);
                     File.Move(filePath, fileAppData_bak);
                     File.Move(fileAppData_new, filePath);
@@ -225,17 +259,45 @@ namespace CommaToDot
                 }
                 else
                 {
-                    Messenger.Default.Send(new GTUpdateQuestion("Warning", "Failure happend while download the update"));
+                    Messenger.Default.Send(new GTMessage("Warning", "Failure happend while download the update"));
                 }
+            }
+        }
+
+        private static void VerifyUpdateSignature(string file, string signedLike)
+        {
+            var fileInfo = new WINTRUST_FILE_INFO { cbStruct = Marshal.SizeOf(typeof(WINTRUST_FILE_INFO)), pcwszFilePath = file };
+            var pFile = Marshal.AllocHGlobal(fileInfo.cbStruct);
+            Marshal.StructureToPtr(fileInfo, pFile, false);
+            var data = new WINTRUST_DATA { cbStruct = Marshal.SizeOf(typeof(WINTRUST_DATA)), dwUIChoice = 2, dwUnionChoice = 1, pFile = pFile };
+            try
+            {
+                if (WinVerifyTrust(IntPtr.Zero, WINTRUST_ACTION_GENERIC_VERIFY_V2, ref data) != 0
+                    || X509Certificate.CreateFromSignedFile(file).Subject != X509Certificate.CreateFromSignedFile(signedLike).Subject)
+                {
+                    throw new System.Security.SecurityException("The update is not signed by the publisher of this program");
+                }
+            }
+            finally
+            {
+                Marshal.DestroyStructure(pFile, typeof(WINTRUST_FILE_INFO));
+                Marshal.FreeHGlobal(pFile);
             }
         }
 
         private void ShowMessage(GTUpdateQuestion msg)
         {
-            DispatcherHelper.CheckBeginInvokeOnUI(() =>
+            DispatcherHelper.CheckBeginInvokeOnUI(async () =>
             {
                 Visibility = System.Windows.Visibility.Visible;
-                DoUpdateAsync(msg).ConfigureAwait(true);
+                try
+                {
+                    await DoUpdateAsync(msg);
+                }
+                catch (Exception ex)
+                {
+                    Messenger.Default.Send(new GTMessage("Warning", ex.Message));
+                }
             });
         }
     }
